@@ -1,0 +1,9 @@
+namespace Plugin.App.Models.Transport.Common
+{
+    /// <summary>
+    /// Дополнительные данные об оплате.
+    /// </summary>
+    public abstract class PaymentAdditionalData
+    {
+    }
+}
