@@ -675,7 +675,16 @@ namespace Plugin.App.Converters
             StubContext context)
         {
             editSession.AddDiscount(discountType, order);
+            ApplySelectiveDiscount(editSession, order, discountType, discounts, context);
+        }
 
+        private static void ApplySelectiveDiscount(
+            IEditSession editSession,
+            IOrderStub order,
+            IDiscountType discountType,
+            IEnumerable<RmsDiscount> discounts,
+            StubContext context)
+        {
             // Discount types that cannot apply selectively stay on the whole order, and any
             // SelectivePositions are ignored.
             if (!discountType.CanApplySelectively)

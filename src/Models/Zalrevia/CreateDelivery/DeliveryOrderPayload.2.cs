@@ -9,7 +9,7 @@ namespace Plugin.App.Models.Zalrevia.CreateDelivery
     /// so renaming a C# property leaves the wire format unchanged, while editing an attribute
     /// string changes what the service receives.
     /// </summary>
-    public sealed class DeliveryOrderPayload
+    public sealed partial class DeliveryOrderPayload
     {
         [JsonProperty("id")]
         public Guid? Id { get; set; }
