@@ -16,7 +16,7 @@ namespace Plugin.Tests
                 ExternalNumber = "EXT-1",
                 Phone = "+70000000001",
                 OrderServiceType = DeliveryOrderServiceType.DeliveryByClient,
-                Items = new List<OrderItemRequest> { Product(Guid.NewGuid()) }
+                Items = new List<OrderItemRequest> { Product(Sample.Pizza) }
             };
             change?.Invoke(order);
             return new CreateDeliveryPayload { Order = order };
@@ -28,7 +28,7 @@ namespace Plugin.Tests
             {
                 Id = Guid.NewGuid(),
                 ExternalNumber = "HALL-1",
-                Items = new List<OrderItemRequest> { Product(Guid.NewGuid()) }
+                Items = new List<OrderItemRequest> { Product(Sample.Pizza) }
             };
             change?.Invoke(order);
             return new CreateHallPayload { Order = order };
