@@ -103,7 +103,7 @@ public sealed class PriceCategory : CatalogueEntry, IPriceCategory
 {
 }
 
-public sealed class Client : CatalogueEntry, IClient, INewClientStub
+public class Client : CatalogueEntry, IClient
 {
     public string Surname { get; set; }
     public string Comment { get; set; }
@@ -111,6 +111,11 @@ public sealed class Client : CatalogueEntry, IClient, INewClientStub
     public List<EmailDto> Emails { get; set; } = new();
     public DateTime? BirthDate { get; set; }
     public bool ReceivesOrderStatusNotifications { get; set; }
+}
+
+/// <summary>A client created in an edit session: its stub until submitted, then a client of the terminal.</summary>
+public sealed class NewClient : Client, INewClientStub
+{
 }
 
 public sealed class Credentials : ICredentials

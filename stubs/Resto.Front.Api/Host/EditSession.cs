@@ -27,7 +27,7 @@ public sealed class EditSession : IEditSession
     }
 
     internal List<Order> NewOrders { get; } = new();
-    internal List<Client> NewClients { get; } = new();
+    internal List<NewClient> NewClients { get; } = new();
     internal List<PaymentItem> NewPayments { get; } = new();
 
     internal void Apply()
@@ -72,7 +72,7 @@ public sealed class EditSession : IEditSession
 
     public INewClientStub CreateClient(Guid id, string name, List<PhoneDto> phones, string cardNumber, DateTime createdTime)
     {
-        var client = new Client { Id = id, Name = name, Phones = phones ?? new List<PhoneDto>() };
+        var client = new NewClient { Id = id, Name = name, Phones = phones ?? new List<PhoneDto>() };
         NewClients.Add(client);
         return client;
     }
