@@ -17,7 +17,8 @@ public sealed class EntryPoint : EntryPointWpfV9<FrontPlugin, GeneralConstantsSe
 {
 	protected override LoggerConfiguration GetLoggerConfiguration()
 	{
-		return new LoggerConfiguration();
+		// Screen changes are logged at Debug level.
+		return new LoggerConfiguration().MinimumLevel.Debug();
 	}
 
 	public override ContainerBuilder PreBuild(ContainerBuilder builder, Assembly assembly)

@@ -40,6 +40,10 @@ public class FrontPlugin : IFrontPlugin
 		// Resolving here builds the configuration service at startup, which subscribes it to
 		// terminal configuration updates before any screen opens.
 		container.Resolve<RemoteConfigurationService<PluginConfig>>();
+		// The configurator opens from the host's plugins menu; the button goes with the plug-in.
+		subscription.Add(container.Resolve<Resto.Front.Api.IOperationService>().AddButtonToPluginsMenu(
+			"Настройки плагина",
+			viewManager => container.Resolve<Plugin.App.Interfaces.IViewService>().ShowSailPlayConfigurator(viewManager)));
 	}
 
 	public void Stop(IContainer container)

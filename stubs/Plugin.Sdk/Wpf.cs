@@ -8,6 +8,7 @@ using Autofac;
 using Autofac.Core;
 using Plugin.Sdk.Wpf.Enums;
 using Plugin.Sdk.Wpf.Interfaces;
+using Plugin.Sdk.Wpf.Services;
 using Plugin.Sdk.Wpf.ViewModels;
 using ReactiveUI;
 using Splat;
@@ -95,6 +96,7 @@ namespace Plugin.Sdk.Wpf
             if (!_viewsRegistered)
             {
                 Locator.CurrentMutable.RegisterViewsForViewModels(typeof(TViewModel).Assembly);
+                Locator.CurrentMutable.RegisterConstant(new ResourceService());
                 _viewsRegistered = true;
             }
 
