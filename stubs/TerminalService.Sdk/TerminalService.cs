@@ -46,14 +46,12 @@ namespace TerminalService.Sdk
     /// <summary>What a terminal answered to a task: its status and its result as JSON.</summary>
     public sealed class TaskCompletion
     {
-        public TaskCompletion(Guid taskId, TerminalTaskStatus status, string resultJson)
+        public TaskCompletion(TerminalTaskStatus status, string resultJson)
         {
-            TaskId = taskId;
             Status = status;
             ResultJson = resultJson;
         }
 
-        public Guid TaskId { get; }
         public TerminalTaskStatus Status { get; }
         public string ResultJson { get; }
         public JObject Result => JObject.Parse(ResultJson);
@@ -98,7 +96,7 @@ namespace TerminalService.Sdk
         internal IDisposable SubscribeConfiguration(Action<string> handler) => Subscribe(_configurationSubscribers, handler);
 
         internal void Complete(Guid taskId, TerminalTaskStatus status, string resultJson) =>
-            _completions[taskId] = new TaskCompletion(taskId, status, resultJson);
+            _completions[taskId] = new TaskCompletion(status, resultJson);
 
         internal void UpdateAttributes(IEnumerable<KeyValuePair<string, string>> attributes)
         {

@@ -92,7 +92,7 @@ public abstract class PricedLine
     /// <summary>The price the request gave, else the product's.</summary>
     public decimal UnitPrice => Price ?? Product.Price;
 
-    protected decimal ModifiersSum => Modifiers.Sum(modifier => modifier.Amount * modifier.UnitPrice);
+    internal decimal ModifiersSum => Modifiers.Sum(modifier => modifier.Amount * modifier.UnitPrice);
 }
 
 public abstract class CookingItem : PricedLine, IOrderCookingItem, IOrderCookingItemStub
@@ -119,13 +119,12 @@ public sealed class CompoundItem : CookingItem, INewOrderCompoundItemStub
 
     public override decimal Sum =>
         new[] { Primary, Secondary }.Where(component => component != null)
-            .Sum(component => Amount * component.UnitPrice + component.ComponentModifiersSum)
+            .Sum(component => Amount * component.UnitPrice + component.ModifiersSum)
         + ModifiersSum;
 }
 
 public sealed class CompoundComponent : PricedLine, IOrderCompoundItemComponentStub
 {
-    internal decimal ComponentModifiersSum => ModifiersSum;
 }
 
 public sealed class ModifierItem : PricedLine, IOrderModifierItemStub
