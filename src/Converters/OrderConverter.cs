@@ -834,8 +834,9 @@ namespace Plugin.App.Converters
                     if (paymentType == null)
                         throw new InvalidOperationException($"Payment type not found: {tip.PaymentTypeId}");
 
+                    // Each donation changes the order, so it is made on the order as it is now.
                     operationService.AddDonation(
-                        savedOrder,
+                        operationService.GetOrderById(savedOrder.Id),
                         tipsType,
                         paymentType,
                         RetrievePaymentAdditionalData(tip, paymentType),
@@ -1046,7 +1047,7 @@ namespace Plugin.App.Converters
             foreach (var prepaymentStub in prepaymentStubs)
             {
                 var paymentItem = submittedEntities.Get(prepaymentStub);
-                operationService.ProcessPrepay(order, paymentItem, _credentials);
+                operationService.ProcessPrepay(operationService.GetOrderById(order.Id), paymentItem, _credentials);
             }
         }
 

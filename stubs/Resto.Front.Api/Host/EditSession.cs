@@ -1,5 +1,6 @@
 // Stand-in for the POS front (the host program), not rebuilt: the plain in-memory host's edit
-// session. Each call is checked and recorded; FrontHost.SubmitChanges applies the records in order.
+// session. Each call is checked and recorded; FrontHost.SubmitChanges applies the records in order,
+// to a saved order through one new snapshot of it.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -20,6 +21,7 @@ public sealed class EditSession : IEditSession
 {
     private readonly FrontHost _host;
     private readonly List<Action> _changes = new();
+    private readonly Dictionary<Order, Order> _savedOrderSnapshots = new();
 
     internal EditSession(FrontHost host)
     {
@@ -222,6 +224,11 @@ public sealed class EditSession : IEditSession
     private void Change<T>(object stub, Action<T> change) where T : class
     {
         var entity = stub as T ?? throw new ArgumentException($"Not a stub of this host: {stub?.GetType().Name ?? "null"}");
-        _changes.Add(() => change(entity));
+        _changes.Add(() => change(entity is Order order ? (T)(object)Target(order) : entity));
     }
+
+    private Order Target(Order order) =>
+        NewOrders.Contains(order) ? order
+        : _savedOrderSnapshots.TryGetValue(order, out var snapshot) ? snapshot
+        : _savedOrderSnapshots[order] = _host.Changed(order);
 }

@@ -1,6 +1,7 @@
 // Stand-in for the POS front (the host program), not rebuilt: a plain in-memory host that serves a
 // catalogue, keeps the orders and clients that plug-ins create, raises screen changes and keeps
-// the plugins-menu buttons. It checks no licence: the real host does that before loading a plug-in.
+// the plugins-menu buttons. An order read from it is a snapshot: a change is refused on one that
+// is outdated, and makes the one it was made on outdated. It checks no licence: the real host does that before loading a plug-in.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -98,10 +99,11 @@ public sealed class FrontHost : IOperationService, INotificationService
     public void ProcessPrepay(IOrder order, IPaymentItem paymentItem, ICredentials credentials)
     {
         var payment = (PaymentItem)paymentItem;
-        if (!Stored(order).Payments.Contains(payment))
+        if (!Current(order).Payments.Contains(payment))
             throw new InvalidOperationException("The payment is not on the order.");
         if (payment.IsPrepayProcessed)
             throw new InvalidOperationException("The prepayment is already processed.");
+        Changed(order);
         payment.IsPrepayProcessed = true;
     }
 
@@ -109,14 +111,14 @@ public sealed class FrontHost : IOperationService, INotificationService
     {
         if (!_catalogue.Clients.Contains(client))
             throw new InvalidOperationException("Unknown client.");
-        Stored(order).Client = client;
+        Changed(order).Client = client;
     }
 
     public void PrintOrderItems(IOrder order, IReadOnlyList<IOrderCookingItem> items, ICredentials credentials)
     {
         if (!PrinterAvailable)
             throw new InvalidOperationException("The printer is not available.");
-        Stored(order).PrintedItems.AddRange(items);
+        Changed(order).PrintedItems.AddRange(items);
     }
 
     public IReadOnlyList<IDonationType> GetDonationTypesCompatibleWith(IOrder order)
@@ -131,7 +133,7 @@ public sealed class FrontHost : IOperationService, INotificationService
     {
         if (!GetDonationTypesCompatibleWith(order).Contains(donationType))
             throw new InvalidOperationException("The donation type does not suit the order.");
-        Stored(order).Donations.Add(new Donation
+        Changed(order).Donations.Add(new Donation
         {
             DonationType = donationType,
             PaymentType = paymentType ?? throw new ArgumentNullException(nameof(paymentType)),
@@ -159,8 +161,24 @@ public sealed class FrontHost : IOperationService, INotificationService
 
     private static T Find<T>(IEnumerable<T> entries, Guid id) where T : CatalogueEntry => entries.FirstOrDefault(entry => entry.Id == id);
 
+    /// <summary>The order as it is now, read through any snapshot of it.</summary>
     private Order Stored(IOrder order) =>
-        _orders.FirstOrDefault(stored => stored == order) ?? throw new InvalidOperationException("The order is not on this terminal.");
+        _orders.FirstOrDefault(stored => stored.Id == order.Id) ?? throw new InvalidOperationException("The order is not on this terminal.");
+
+    /// <summary>The order, when the given snapshot is its current one.</summary>
+    private Order Current(IOrder order)
+    {
+        var stored = Stored(order);
+        return stored == order ? stored : throw new InvalidOperationException($"The order is outdated: it was changed after it was read: {order.Id}");
+    }
+
+    /// <summary>Replaces the current order with a snapshot that a change is made on.</summary>
+    internal Order Changed(IOrder order)
+    {
+        var snapshot = Current(order).Snapshot();
+        _orders[_orders.IndexOf((Order)order)] = snapshot;
+        return snapshot;
+    }
 
     private sealed class SubmittedEntities : ISubmittedEntities
     {

@@ -1,6 +1,7 @@
 // Stand-in for the POS front (the host program), not rebuilt: orders as the plain in-memory host
 // keeps them. Each order object is also the stub an edit session hands out for it; what the
-// session records is applied to it on SubmitChanges.
+// session records is applied to it on SubmitChanges. A saved order object is a snapshot: the host
+// makes each later change on a copy, and the object read before it is outdated from then on.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -31,21 +32,38 @@ public class Order : IOrder, INewOrderStub
     public bool HasIikoCardDiscounts { get; set; }
     public IClientStub Client { get; set; }
     public ChequeAdditionalInfo ChequeAdditionalInfo { get; set; }
-    public List<Guest> Guests { get; } = new();
-    public List<CookingItem> CookingItems { get; } = new();
-    public List<ComboEntry> Combos { get; } = new();
-    public List<PaymentItem> Payments { get; } = new();
-    public List<Donation> Donations { get; } = new();
-    public List<AppliedDiscount> Discounts { get; } = new();
-    public List<IDiscountCard> DiscountCards { get; } = new();
-    public List<CardLoyaltyDiscount> LoyaltyDiscounts { get; } = new();
+    public List<Guest> Guests { get; private set; } = new();
+    public List<CookingItem> CookingItems { get; private set; } = new();
+    public List<ComboEntry> Combos { get; private set; } = new();
+    public List<PaymentItem> Payments { get; private set; } = new();
+    public List<Donation> Donations { get; private set; } = new();
+    public List<AppliedDiscount> Discounts { get; private set; } = new();
+    public List<IDiscountCard> DiscountCards { get; private set; } = new();
+    public List<CardLoyaltyDiscount> LoyaltyDiscounts { get; private set; } = new();
     public List<string> Coupons { get; set; } = new();
     public List<Guid> ManualConditions { get; set; } = new();
     public IDictionary<Guid, decimal> DynamicDiscounts { get; set; } = new Dictionary<Guid, decimal>();
-    public Dictionary<string, ExternalDataItem> ExternalData { get; } = new();
-    public List<IOrderCookingItem> PrintedItems { get; } = new();
+    public Dictionary<string, ExternalDataItem> ExternalData { get; private set; } = new();
+    public List<IOrderCookingItem> PrintedItems { get; private set; } = new();
 
     public IReadOnlyList<IOrderCookingItem> Items => CookingItems;
+
+    /// <summary>A copy of the order with lists of its own; the entries in them are shared.</summary>
+    internal Order Snapshot()
+    {
+        var copy = (Order)MemberwiseClone();
+        copy.Guests = new List<Guest>(Guests);
+        copy.CookingItems = new List<CookingItem>(CookingItems);
+        copy.Combos = new List<ComboEntry>(Combos);
+        copy.Payments = new List<PaymentItem>(Payments);
+        copy.Donations = new List<Donation>(Donations);
+        copy.Discounts = new List<AppliedDiscount>(Discounts);
+        copy.DiscountCards = new List<IDiscountCard>(DiscountCards);
+        copy.LoyaltyDiscounts = new List<CardLoyaltyDiscount>(LoyaltyDiscounts);
+        copy.ExternalData = new Dictionary<string, ExternalDataItem>(ExternalData);
+        copy.PrintedItems = new List<IOrderCookingItem>(PrintedItems);
+        return copy;
+    }
 
     /// <summary>Σ amount × price of the items, their components and modifiers, less flexible-sum discounts.</summary>
     public decimal ResultSum =>

@@ -51,8 +51,17 @@ namespace Plugin.Tests.Jobs
                     ComboItemInformation = new ComboItemInformationRequest { ComboId = comboId, ComboGroupName = "Drink" }
                 });
                 order.Combos = new List<ComboRequest> { new() { Id = comboId, Name = "Two colas", Amount = 2, Price = 180 } };
-                order.Payments = new List<PaymentRequest> { new() { PaymentTypeId = Sample.Card, PaymentTypeKind = "external", CustomData = "ref", Sum = 680, IsPrepay = true } };
-                order.Tips = new List<TipsPaymentRequest> { new() { PaymentTypeId = Sample.Cash, TipsTypeId = Sample.HallTips, Sum = 20 } };
+                // Two prepayments and two tips: each is made on the order as the one before left it.
+                order.Payments = new List<PaymentRequest>
+                {
+                    new() { PaymentTypeId = Sample.Card, PaymentTypeKind = "external", CustomData = "ref", Sum = 600, IsPrepay = true },
+                    new() { PaymentTypeId = Sample.Cash, Sum = 80, IsPrepay = true }
+                };
+                order.Tips = new List<TipsPaymentRequest>
+                {
+                    new() { PaymentTypeId = Sample.Cash, TipsTypeId = Sample.HallTips, Sum = 20 },
+                    new() { PaymentTypeId = Sample.Cash, TipsTypeId = Sample.HallTips, Sum = 5 }
+                };
                 order.DiscountsInfo = new DiscountsInfoRequest { Card = new DiscountCardRequest { Track = Sample.CardNumber } };
                 order.IikoCard5Info = new IikoCard5InfoRequest { ApplicableManualConditions = new[] { Sample.Advert } };
                 order.ExternalData = new List<ExternalDataRequest> { new() { Key = "waiter", Value = "Olga", IsPublic = false } };
@@ -77,14 +86,14 @@ namespace Plugin.Tests.Jobs
             Assert.Equal("Window", created.TabName);
             Assert.Equal(Sample.RegularClient, ((Client)created.Client).Id);
             Assert.Equal(2, created.Combos.Single().Amount);
-            Assert.True(created.Payments.Single().IsPrepayProcessed);
+            Assert.Equal(new[] { true, true }, created.Payments.Select(payment => payment.IsPrepayProcessed));
             Assert.Equal(Sample.CardNumber, created.DiscountCards.Single().CardNumber);
             Assert.Equal(new[] { Sample.Advert }, created.ManualConditions);
             Assert.False(created.ExternalData["waiter"].IsPublic);
             Assert.Equal("guest@example.local", created.ChequeAdditionalInfo.Email);
             Assert.Equal(created.Items, created.PrintedItems);
             Assert.Equal(orderId.ToString(), created.ExternalData["iikoTransport.ExternalId"].Value);
-            Assert.Equal(20m, created.Donations.Single().Sum);
+            Assert.Equal(new[] { 20m, 5m }, created.Donations.Select(donation => donation.Sum));
         }
 
         [Fact]
