@@ -70,9 +70,9 @@ public sealed class TaskHandler : IEventsHandler, IDisposable
 
             var createDeliveryResponse = _createDeliveryOrderProcessor.Process(createOrderRequest);
 
-            // The completion call is not awaited, so a failure while sending the result is not
-            // caught by the catch below.
-            _terminalService.TaskCompleteAsync(task.Id, TerminalTaskStatus.Complete, createDeliveryResponse);
+            // The completion call is waited on, so a failure while sending the result is caught
+            // below and reported as a failed task.
+            _terminalService.TaskCompleteAsync(task.Id, TerminalTaskStatus.Complete, createDeliveryResponse).Wait();
         }
         catch (Exception exception)
         {
@@ -93,7 +93,7 @@ public sealed class TaskHandler : IEventsHandler, IDisposable
 
             var createHallResponse = _createHallOrderProcessor.Process(createOrderRequest);
 
-            _terminalService.TaskCompleteAsync(task.Id, TerminalTaskStatus.Complete, createHallResponse);
+            _terminalService.TaskCompleteAsync(task.Id, TerminalTaskStatus.Complete, createHallResponse).Wait();
         }
         catch (Exception exception)
         {
@@ -110,7 +110,15 @@ public sealed class TaskHandler : IEventsHandler, IDisposable
         _logger.WithoutSentry()
             .Error(exception, "task {TaskName}, error message: {Message}", taskName, realErrorMessage);
         var errorResponse = new TaskFailedResult { ErrorMessage = realErrorMessage };
-        _terminalService.TaskCompleteAsync(taskId, TerminalTaskStatus.Failed, errorResponse);
+        try
+        {
+            _terminalService.TaskCompleteAsync(taskId, TerminalTaskStatus.Failed, errorResponse).Wait();
+        }
+        catch (Exception sendException)
+        {
+            // The sender can't be told; the failed report is logged instead of being lost.
+            _logger.Error(sendException, "task {TaskName}, the failure report was not sent", taskName);
+        }
     }
 
     public void Dispose()
