@@ -1,7 +1,8 @@
 // Stand-in for the POS front (the host program), not rebuilt: a plain in-memory host that serves a
 // catalogue, keeps the orders and clients that plug-ins create, raises screen changes and keeps
 // the plugins-menu buttons. An order read from it is a snapshot: a change is refused on one that
-// is outdated, and makes the one it was made on outdated. It checks no licence: the real host does that before loading a plug-in.
+// is outdated, and makes the one it was made on outdated. It checks no licence: the real host
+// does that before loading a plug-in.
 using System;
 using System.Collections.Generic;
 using System.Linq;
