@@ -69,8 +69,8 @@ namespace Plugin.App.Routes.CreateDelivery
         /// <summary>
         /// Shared checks for delivery and table orders, and their order matters. Items must be
         /// non-empty before anything iterates them. ValidateItems must run before
-        /// ValidatePositions, which reads combo.PrimaryComponent without a null check and relies on
-        /// ValidateComponent having rejected a null one.
+        /// ValidatePositions, which reads compoundItem.PrimaryComponent without a null check and
+        /// relies on ValidateComponent having rejected a null one.
         /// </summary>
         private void ValidateOrderBase(OrderBase request)
         {
@@ -89,9 +89,9 @@ namespace Plugin.App.Routes.CreateDelivery
         }
 
         /// <summary>
-        /// Gathers every position id in the order: product items and their modifiers, combo common
-        /// modifiers, the primary and optional secondary components, and their modifiers. Null ids
-        /// are dropped, not rejected.
+        /// Gathers every position id in the order: product items and their modifiers, the common
+        /// modifiers of compound items, the primary and optional secondary components, and their
+        /// modifiers. Null ids are dropped, not rejected.
         /// </summary>
         private static Guid[] ValidatePositions(OrderBase request)
         {
@@ -103,17 +103,17 @@ namespace Plugin.App.Routes.CreateDelivery
                 positions.AddRange(item.Modifiers?.Select(modifier => modifier.PositionId) ?? Enumerable.Empty<Guid?>());
             }
 
-            foreach (var combo in request.Items.OfType<CompoundOrderItem>())
+            foreach (var compoundItem in request.Items.OfType<CompoundOrderItem>())
             {
-                positions.AddRange(combo.CommonModifiers?.Select(modifier => modifier.PositionId) ?? Enumerable.Empty<Guid?>());
+                positions.AddRange(compoundItem.CommonModifiers?.Select(modifier => modifier.PositionId) ?? Enumerable.Empty<Guid?>());
 
-                positions.Add(combo.PrimaryComponent.PositionId);
-                positions.AddRange(combo.PrimaryComponent.Modifiers?.Select(modifier => modifier.PositionId) ?? Enumerable.Empty<Guid?>());
+                positions.Add(compoundItem.PrimaryComponent.PositionId);
+                positions.AddRange(compoundItem.PrimaryComponent.Modifiers?.Select(modifier => modifier.PositionId) ?? Enumerable.Empty<Guid?>());
 
-                if (combo.SecondaryComponent != null)
+                if (compoundItem.SecondaryComponent != null)
                 {
-                    positions.Add(combo.SecondaryComponent.PositionId);
-                    positions.AddRange(combo.SecondaryComponent.Modifiers?.Select(modifier => modifier.PositionId) ?? Enumerable.Empty<Guid?>());
+                    positions.Add(compoundItem.SecondaryComponent.PositionId);
+                    positions.AddRange(compoundItem.SecondaryComponent.Modifiers?.Select(modifier => modifier.PositionId) ?? Enumerable.Empty<Guid?>());
                 }
             }
 

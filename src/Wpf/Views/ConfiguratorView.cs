@@ -25,7 +25,7 @@ public class ConfiguratorView : UserControl, IViewFor<ConfiguratorViewModel>
 	private readonly TextBox _apiKeyInput = new TextBox();
 	private readonly CheckBox _darkModeCheckBox = new CheckBox { Content = "Темная тема" };
 	private readonly CheckBox _pluginDisabledCheckBox = new CheckBox { Content = "Отключить плагин" };
-	private readonly Button _continueButton = new Button { Content = "СОХРАНИТЬ" };
+	private readonly Button _saveButton = new Button { Content = "СОХРАНИТЬ" };
 	private readonly Button _closeButton = new Button { Content = "ЗАКРЫТЬ" };
 
 	public ConfiguratorViewModel? ViewModel
@@ -79,10 +79,10 @@ public class ConfiguratorView : UserControl, IViewFor<ConfiguratorViewModel>
 
 		// The close button stays in column 0 by default; column 1 is only a 20-unit gap between
 		// the two buttons.
-		Grid.SetColumn(_continueButton, 2);
+		Grid.SetColumn(_saveButton, 2);
 
 		buttons.Children.Add(_closeButton);
-		buttons.Children.Add(_continueButton);
+		buttons.Children.Add(_saveButton);
 
 		panel.Children.Add(buttons);
 		return panel;
@@ -95,7 +95,7 @@ public class ConfiguratorView : UserControl, IViewFor<ConfiguratorViewModel>
 		this.Bind(ViewModel, x => x.DarkMode, x => x._darkModeCheckBox.IsChecked).DisposeWith(disposable);
 		this.Bind(ViewModel, vm => vm.PluginDisabled, v => v._pluginDisabledCheckBox.IsChecked).DisposeWith(disposable);
 
-		this.BindCommand(ViewModel, x => x.SaveConfigCommand, x => x._continueButton).DisposeWith(disposable);
+		this.BindCommand(ViewModel, x => x.SaveConfigCommand, x => x._saveButton).DisposeWith(disposable);
 		
 		// The whole view is hidden while saving runs, so the buttons cannot be pressed again
 		// mid-save.
