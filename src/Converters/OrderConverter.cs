@@ -256,8 +256,7 @@ namespace Plugin.App.Converters
             if (existingClient != null)
                 return existingClient;
 
-            var phone = orderPhone;
-            if (string.IsNullOrWhiteSpace(phone))
+            if (string.IsNullOrWhiteSpace(orderPhone))
                 throw new ArgumentException("phone is required for new customer.");
 
             if (string.IsNullOrWhiteSpace(regularCustomer.Name))
@@ -266,7 +265,7 @@ namespace Plugin.App.Converters
             var newClient = editSession.CreateClient(
                 regularCustomer.Id ?? Guid.NewGuid(),
                 regularCustomer.Name,
-                new List<PhoneDto> { new PhoneDto { PhoneValue = phone, IsMain = true } },
+                new List<PhoneDto> { new PhoneDto { PhoneValue = orderPhone, IsMain = true } },
                 null,
                 DateTime.Now);
 

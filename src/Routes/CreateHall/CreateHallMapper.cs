@@ -22,8 +22,8 @@ public sealed class CreateHallMapper
 		// Service printing defaults to off when settings are absent.
 		var servicePrint = payload.CreateOrderSettings?.ServicePrint ?? false;
 		// The guest list count wins over GuestCount; e.g. three guests listed with GuestCount 5
-		// give 3. With neither set the count is null.
-		var guestCount = (int?)(order.Guests?.Count ?? order.GuestCount);
+		// give 3. With neither set the count is GuestCount's default, 0.
+		var guestCount = order.Guests?.Count ?? order.GuestCount;
 
 		return new CreateTableOrderRequest(
 			mappedId,

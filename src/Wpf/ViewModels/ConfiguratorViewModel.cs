@@ -103,7 +103,7 @@ public class ConfiguratorViewModel : ReactiveObject, IRoutableViewModel
 			// values; loads only if the initial load has not run yet.
 			_config ??= _configurationService.Load();
 
-			_config!.Server = Server;
+			_config.Server = Server;
 			_config.ApiKey = ApiKey;
 			_config.DarkMode = DarkMode;
 			_config.PluginDisabled = PluginDisabled;
@@ -111,9 +111,9 @@ public class ConfiguratorViewModel : ReactiveObject, IRoutableViewModel
 			_configurationService.Save(_config);
 
 			_dialogService.ShowNotification(
-				$"Настройка завершена успешно".ToUpper(),
+				"Настройка завершена успешно".ToUpper(),
 				"Конфигурация сохранена.",
-				$"хорошо".ToUpper());
+				"хорошо".ToUpper());
 
 			// The view is closed only after a successful save and notification; on error the
 			// window stays open.
