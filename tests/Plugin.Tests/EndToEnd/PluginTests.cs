@@ -10,7 +10,7 @@ using Serilog;
 using TerminalService.Sdk;
 using Xunit;
 
-namespace Plugin.Tests.Jobs
+namespace Plugin.Tests.EndToEnd
 {
     public class PluginTests
     {

@@ -8,7 +8,7 @@ using TerminalService.Sdk;
 using TerminalService.Sdk.Enums;
 using Xunit;
 
-namespace Plugin.Tests.Jobs
+namespace Plugin.Tests.EndToEnd
 {
     public class CreateDeliveryTests
     {
