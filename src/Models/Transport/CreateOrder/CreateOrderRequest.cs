@@ -167,7 +167,7 @@ namespace Plugin.App.Models.Transport.CreateOrder
         /// Признак того, что заказ уже подтвержден.
         /// </summary>
         [DataMember(IsRequired = true)]
-        [Obsolete("Use AutoConfirm instead.")]
+        [Obsolete("Use AutoConfirmation instead.")]
         public bool Confirmed { get; }
 
         /// <summary>
